@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using System.Diagnostics;
 using Microsoft.SharePoint.Client;
-using Microsoft.SharePoint.Client.Utilities;
 using SPTool.CAuth;
 using System.Security.Cryptography.X509Certificates;
 

@@ -16,6 +16,7 @@ namespace GetSPInfo
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = MainWindow.OnRemoteCertificateValidationCallback;
             Application.Run(new MainWindow());
         }
     }
