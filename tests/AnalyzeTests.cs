@@ -128,6 +128,8 @@ namespace GetSPInfo.Tests
             using (SiteServer server = new SiteServer("--user taro:himitsu"))
             {
                 Assert.False(ClaimClientContext.SignIn(server.Url, "taro", "wrong", new CookieContainer()));
+                // No server at all is an error, not a refused sign-in.
+                Assert.Throws<WebException>(() => ClaimClientContext.SignIn("http://127.0.0.1:1/sites/portal", "taro", "himitsu", new CookieContainer()));
 
                 CookieContainer cookies = new CookieContainer();
                 Assert.True(ClaimClientContext.SignIn(server.Url, "taro", "himitsu", cookies));
