@@ -39,6 +39,7 @@ def main():
     args = parser.parse_args()
 
     site = ET.parse(args.site_file).getroot()
+    site.set("StoragePercentageUsed", repr(int(site.get("Storage")) / int(site.get("StorageQuota"))))
     accounts = dict(user.split(":", 1) for user in args.user)
     tokens = set()
     scheme = "https" if args.tls else "http"
@@ -52,8 +53,6 @@ def main():
                 return self.send_error(403)
             answer = copy.deepcopy(site)
             answer.set("Url", f"{scheme}://{self.headers['Host']}{path[:-len(DATA_PATH)]}")
-            used = int(site.get("Storage")) / int(site.get("StorageQuota"))
-            answer.set("StoragePercentageUsed", repr(used))
             self.reply(ET.tostring(answer, encoding="utf-8"), "text/xml; charset=utf-8")
 
         def do_POST(self):
