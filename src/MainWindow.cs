@@ -268,7 +268,8 @@ namespace GetSPInfo
                 return;
 
             // Output is set up before authentication, so a failed sign-in still leaves the file
-            // initialized.
+            // initialized; the finally block closes it.
+            SaveFileBase openedFile = null;
             try
             {
                 //SaveFile 初期化
@@ -281,6 +282,7 @@ namespace GetSPInfo
 
                 // saveFilePath comes from a folder picker, so init receives a folder path.
                 saveFile.init(saveFilePath.Text);
+                openedFile = saveFile;
 
                 //認証
                 Console.WriteLine("SharePointへ接続開始");
@@ -309,13 +311,14 @@ namespace GetSPInfo
 
                 saveFile.save();
                 Console.WriteLine("保存完了");
-
-                // Close runs only after a successful save; an exception skips both it and the
-                // completion message and escapes to the click handler.
-                saveFile.close();
             }
             finally
             {
+                // An initialized file is closed even when a read or the save throws; the
+                // exception then skips the completion message and escapes to the click handler.
+                if (openedFile != null)
+                    openedFile.close();
+
                 //ガベージコレクションを起動して、参照できないオブジェクトを破棄してメモリを開放する
                 System.GC.Collect();
             }
