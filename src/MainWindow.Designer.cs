@@ -4,7 +4,7 @@ namespace GetSPInfo {
         /// Holds designer-created components; Dispose releases them only when disposing is true and
         /// the container was created.
         /// </summary>
-        System.ComponentModel.IContainer components;
+        System.ComponentModel.IContainer components = null;
         
         System.Windows.Forms.Label label1;
         System.Windows.Forms.Label label2;
