@@ -348,12 +348,12 @@ namespace GetSPInfo
 		void selectSaveFilePath_Click(object sender, EventArgs e)
 		{
             // Only a folder is chosen; the file name is decided by the save class.
-            FolderBrowserDialog ofd = new FolderBrowserDialog();
-            ofd.Description = "解析結果ファイルの出力先を選択してください";
-            ofd.RootFolder = System.Environment.SpecialFolder.Desktop;
-            ofd.ShowNewFolderButton = true;
-            if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                saveFilePath.Text = ofd.SelectedPath;
+            FolderBrowserDialog fbd = new FolderBrowserDialog();
+            fbd.Description = "解析結果ファイルの出力先を選択してください";
+            fbd.RootFolder = System.Environment.SpecialFolder.Desktop;
+            fbd.ShowNewFolderButton = true;
+            if (fbd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                saveFilePath.Text = fbd.SelectedPath;
 		}
 
         void startAnalyze_Click(object sender, EventArgs e)
