@@ -200,7 +200,7 @@ namespace GetSPInfo
 
                 saveFile.writeLists(
                     spWeb.Id.ToString()
-                    , lst.Title.ToString()
+                    , lst.Title
                     , lst.Id.ToString()
                     , (!lst.HasUniqueRoleAssignments).ToString()
                     , lst.BaseTemplate.ToString()
