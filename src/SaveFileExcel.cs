@@ -178,8 +178,7 @@ namespace GetSPInfo
                 // The permission headers end in column 34 and "ID" is in column 35, so after the
                 // last header columnCount is 36. This loop therefore covers columns 2 to 34, the
                 // permission flags, and leaves the name and ID columns at the widths set above.
-                int k;
-                for (k = 2; k < columnCount - 1; k++) {
+                for (int k = 2; k < columnCount - 1; k++) {
                     r = (Range)sheet.Columns[k, Type.Missing];
                     r.ColumnWidth = 2.75;
 
