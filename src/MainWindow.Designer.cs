@@ -32,7 +32,7 @@ namespace GetSPInfo {
         
         /// <summary>
         /// Layout values assume 10x18 font scaling; each group box suspends layout until its radio
-        /// buttons are added, so sign-in form and CSV start checked by default.
+        /// buttons are added; sign-in form and CSV start checked by default.
         /// </summary>
         void InitializeComponent()
         {

@@ -117,8 +117,7 @@ namespace GetSPInfo
                 , siteinfo => siteinfo.Usage
                 , siteinfo => siteinfo.Features
                 );
-            // Usage must be loaded in the same query as Url, or Storage and StoragePercentageUsed
-            // throw when read.
+            // Usage must be loaded before it is read, or Storage and StoragePercentageUsed throw.
             ctx.ExecuteQuery();
 
             saveFile.writeSiteCollection(ctx.Site.Url, ctx.Site.Usage.Storage.ToString(), ctx.Site.Usage.StoragePercentageUsed.ToString());
@@ -296,8 +295,8 @@ namespace GetSPInfo
                         Console.WriteLine("SharePoint認証完了");
                         Console.WriteLine("SharePointサイト情報取得開始");
 
-                        // Roles, site collection info and webs are written in this order, which
-                        // fixes the order of sections in the report.
+                        // Roles, site collection info and webs are written in this order, each to
+                        // its own file or sheet.
                         getSiteRoles(ctx, ctx.Web, saveFile);
 
                         getSiteInfo(ctx, saveFile);

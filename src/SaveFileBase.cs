@@ -18,8 +18,8 @@ namespace GetSPInfo
 
         /// <summary>
         /// Takes one string per permission flag after the role name and ID. A subclass writing
-        /// columns must keep its header order in step with this parameter list, or values land
-        /// under the wrong column.
+        /// columns must keep its header order in step with the order it writes these values in,
+        /// or values land under the wrong column.
         /// </summary>
         public virtual void writeRoles(String Name, string Id
             , string ManageLists
